@@ -1,0 +1,15 @@
+using System;
+using System.Runtime;
+
+namespace Epic.OnlineServices
+{
+	/// <summary>
+	/// Raised when a named dynamic binding cannot be hooked. The name appears in the message.
+	/// </summary>
+	internal class DynamicBindingException : Exception
+	{
+		public DynamicBindingException(string bindingName) : base($"Failed to hook dynamic binding for '{bindingName}'")
+		{
+		}
+	}
+}
