@@ -32,16 +32,11 @@ namespace Epic.OnlineServices.Example
 				Console.WriteLine($"{entry.Key}={entry.Value.Data}");
 			}
 
-			// Two threads read at once until the first report, or at most ten million reads each.
-			Thread[] readers = { new Thread(() => Read(values)), new Thread(() => Read(values)) };
-			foreach (Thread reader in readers)
-			{
-				reader.Start();
-			}
-			foreach (Thread reader in readers)
-			{
-				reader.Join();
-			}
+			// This thread and another read at once until the first report, or at most ten million reads each.
+			Thread reader = new Thread(() => Read(values));
+			reader.Start();
+			Read(values);
+			reader.Join();
 		}
 
 		private static void Read(CheckedDictionary<string, BoxedData> values)
