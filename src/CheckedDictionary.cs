@@ -1,10 +1,8 @@
 using Epic.OnlineServices.Logging;
 using System;
 using System.Collections;
-using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Diagnostics;
-using System.Runtime.InteropServices;
 using System.Threading;
 
 namespace Epic.OnlineServices
